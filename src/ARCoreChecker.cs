@@ -102,3 +102,5 @@ public class ARCoreChecker : MonoBehaviour {
     
 
 }
+
+public enum ARCoreStatus { unknown, disable, enableButNotInstalled, installed }

@@ -83,3 +83,5 @@ public class CanvasFader : MonoBehaviour
         _canvasGroup.interactable = false;
     }
 }
+
+public enum CanvasFaderStatus { idle, fadeIn, fadeOut }

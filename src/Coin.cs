@@ -7,6 +7,7 @@ public partial class Coin : MonoBehaviour
 	private float		_duration;
 	private float		_endDuration;
 	private bool		_isAnimating;
+	private Vector3		_endPosition;
 	
 	//----------------------------------------
 	// Public

@@ -366,3 +366,5 @@ public class CoinUnit : MonoBehaviour {
 		return REWARDAD_TIMEINTERVAL < pastTime;
 	}
 }
+
+public enum CoinUnitStatus { IDLE, DRAG_INSIDE, DRAG_OUTSIDE, DISABLE }

@@ -12,6 +12,7 @@ public partial class FigureAnimationController : MonoBehaviour {
     public FigureAnimationStatus _status;
 
     float _initialScale = 1.0f;
+    Vector3 _initialPosition;
     public Vector3 _targetPosition = new Vector3(0.0f, 4.5f, -5.0f);
     public float _targetScale = 2.0f;
 
@@ -42,6 +43,7 @@ public partial class FigureAnimationController : MonoBehaviour {
     float _deltaAlpha;
 
     Vector2 sPos;   //start position
+    Quaternion sRot;
     float tx, ty;   //delta
 
     bool _autoFigureRotate = false;
@@ -280,7 +282,7 @@ public partial class FigureAnimationController : MonoBehaviour {
         if (_status == FigureAnimationStatus.FIGURE)
         {
             PrizeManager.Instance._targetPrizeID = _targetPrizeID;
-            FadeManager.Instance.LoadScene("AR Scene", 0.5f);
+            FadeManager.Instance.LoadScene("ARScene", 0.5f);
         }
     }
 
@@ -310,3 +312,5 @@ public partial class FigureAnimationController : MonoBehaviour {
         _isFigureRotating = false;
     }
 }
+
+public enum FigureAnimationStatus { IDLE, ZOOM_IN, FIGURE, ZOOM_OUT }

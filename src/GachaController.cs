@@ -180,3 +180,5 @@ public class GachaController : MonoBehaviour {
 		return rad * Mathf.Rad2Deg;
 	}
 }
+
+public enum GachaStatus { DISABLE, IDLE, HANDLE_ROTATING }

@@ -29,6 +29,7 @@ public partial class GachaSceneController : MonoBehaviour {
 
 	//回転計算用コンポーネント
 	Vector2	sPos;
+	Quaternion	sRot;
 	float	tx;
 	float	ty;
 	bool	_autoFigureRotate;

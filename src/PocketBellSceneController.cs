@@ -84,3 +84,5 @@ public class PocketBellSceneController : MonoBehaviour
         CollectionManager.Instance.StartCollectionScene();
     }
 }
+
+public enum PocketBellStatus { idle, pushed }

@@ -427,3 +427,5 @@ public class PrizeManager : MonoBehaviour
 	}
 
 }
+
+public enum PrizeSection { Figure1, Figure2, SoundFigure, Robo, TRex, Toy }

@@ -16,6 +16,7 @@ public partial class RoboSceneController : MonoBehaviour
   public Button _ARButton;
   
   private Vector2 _startPosition;
+  private Quaternion _startQuaternion;
   private bool _roboRotated;
   private bool _autoRotate = true;
   
@@ -63,7 +64,7 @@ public partial class RoboSceneController : MonoBehaviour
     }
 
     // Swipes are ignored while a figure animation is playing.
-    if (_figureAnimationController._status == FigureAnimationStatus.wait)
+    if (_figureAnimationController._status == FigureAnimationStatus.IDLE)
     {
       // スワイプでの回転
       GodPhase phase = GodTouch.GetPhase();

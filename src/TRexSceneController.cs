@@ -12,6 +12,7 @@ public partial class TRexSceneController : MonoBehaviour
     public Button _ARButton;
     
     private Vector2 _startPosition;
+    private Quaternion _startQuaternion;
     private bool _roboRotated;
     private bool _autoRotate = true;
     
@@ -38,7 +39,7 @@ public partial class TRexSceneController : MonoBehaviour
             _TRex.transform.Rotate(0,-0.5f,0, Space.Self);
             _dummyTRex.transform.Rotate(0,-0.5f,0, Space.Self);
         }
-        if(_figureAnimationController._status == FigureAnimationStatus.Default){
+        if(_figureAnimationController._status == FigureAnimationStatus.IDLE){
             var phase = GodTouch.GetPhase();
             var position = GodTouch.GetPosition();
             if(phase == GodPhase.Began){

@@ -212,3 +212,5 @@ public class WhoopeeTimerSceneController : MonoBehaviour
         }
     }
 }
+
+public enum WhoopeeTimerStatus { idle, working, finished }

@@ -177,4 +177,6 @@ namespace BerryRacer {
       _explosionObject.SetActive(false);
     }
   }
+
+  public enum CarStatus { idle, moveLeft, moveRight, gameOver }
 }

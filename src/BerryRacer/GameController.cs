@@ -183,4 +183,6 @@ namespace BerryRacer {
       CollectionManager.Instance.StartCollectionScene();
     }
   }
+
+  public enum GameStatus { idle, game, gameOver }
 }

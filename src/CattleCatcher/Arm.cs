@@ -184,4 +184,6 @@ namespace CattleCatcher {
       }
     }
   }
+
+  public enum ArmStatus { idle, close, open }
 }

@@ -62,4 +62,6 @@ namespace CattleCatcher {
       }
     }
   }
+
+  public enum ControlPanelStatus { disable, moveX, moveZ, rotate }
 }

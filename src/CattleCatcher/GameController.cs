@@ -91,6 +91,7 @@ namespace CattleCatcher
 
             _ufo._controlPanel = _controlPanel;
             _ufo._gameController = this;
+            _fence._gameController = this;
 
 
             // add ground marker
@@ -239,4 +240,6 @@ namespace CattleCatcher
             CollectionManager.Instance.StartCollectionScene();
         }
     }
+
+    public enum GameStatus { playing, clear }
 }

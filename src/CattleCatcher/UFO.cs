@@ -40,6 +40,7 @@ namespace CattleCatcher
         float _goHomVeloctyX;
         float _goHomVeloctyZ;
         double _eventTimer = 0;
+        Vector3 _homePosition;
 
         public bool _isMoveButtonPressed = false;
         public float _buttonMoveAxis = 0;
@@ -426,4 +427,6 @@ namespace CattleCatcher
         }
 
     }
+
+    public enum UFOStatus { moveX, moveZ, rotate, down, closeArm, up, waitAfterUp, backToHome, waitAfterHome, openArm, afterSession }
 }

@@ -2,12 +2,13 @@
 
 using System;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>
 /// Builds its own full-screen black overlay and fades it for scene transitions.
 /// </summary>
-public class SceneFader : MonoBehaviour {
+public class FadeManager : MonoBehaviour {
 	private const int		CANVAS_SORTING_LAYER = 999;
 	
 	// 状態
@@ -25,6 +26,11 @@ public class SceneFader : MonoBehaviour {
 	
 	public float _fadeDuration = 1.0f;	// かかる時間
 	private float _alphaValue;	// α値
+	private string _sceneName;	// フェードアウト後に読み込むシーン名
+
+	// シングルトン
+	private static FadeManager instance = null;
+	public static FadeManager Instance { get { return instance; } }
 
 	/// <summary>
 	/// The empty handler means invoking the event never fails when nothing has subscribed.
@@ -34,6 +40,16 @@ public class SceneFader : MonoBehaviour {
 	// 初期化
 	void Awake()
 	{
+		// 最初のインスタンスだけを残し、シーンの遷移で破棄されないようにする
+		if( instance != null )
+		{
+			Destroy( this );
+			return;
+		}
+		instance = this;
+		DontDestroyOnLoad( this );
+		FadeFinishedMethod += OnFadeFinished;
+
 		// 生成済みのCanvas/Imageを全消去
 		if( _fadeImg != null )
 		{
@@ -75,6 +91,25 @@ public class SceneFader : MonoBehaviour {
 		_fadeImg = go.GetComponent<Image>();
 	}
 	
+	// interval秒でフェードアウトしてシーンを読み込み、interval秒でフェードインする
+	public void LoadScene( string sceneName, float interval )
+	{
+		_sceneName = sceneName;
+		_fadeDuration = interval;
+		StartFadeOut();
+	}
+
+	// フェードアウト終了時にシーンを読み込み、フェードインを開始
+	private void OnFadeFinished()
+	{
+		if( _sceneName != null && _alphaValue >= 1.0f )
+		{
+			SceneManager.LoadScene( _sceneName );
+			_sceneName = null;
+			StartFadeIn();
+		}
+	}
+
 	// フェードアウト開始
 	public void StartFadeOut()
 	{

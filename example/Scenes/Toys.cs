@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public static partial class Scenes
+{
+    static void CattleCatcherScene() { }
+    static void BerryRacer() { }
+    static void WhoopeeTimer() { }
+    static void PocketBellScene() { }
+    static void TestScene() { }
+}
