@@ -2,7 +2,6 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-    static void CattleCatcherScene() { }
     static void BerryRacer() { }
     static void WhoopeeTimer() { }
     static void PocketBellScene() { }
