@@ -77,7 +77,7 @@ public static class Kit
         go.AddComponent<Image>();
         var button = go.AddComponent<Button>();
         if (target != null) button.onClick.AddPersistentListener(target, method, args);
-        Label(name + " Text", go.transform, 0, 0, name);
+        Label(name + " Text", go.transform, 0, 0, name.Replace("Button", ""));
         return button;
     }
 
@@ -126,9 +126,9 @@ public static class Kit
     }
 
     /// <summary>An asset: built like a scene object, then taken out of the scene (no messages, not found by Find).</summary>
-    public static GameObject Prefab(string name, Action<GameObject> build = null)
+    public static GameObject Prefab(string name, Action<GameObject> build = null, bool ui = false)
     {
-        var go = new GameObject(name);
+        var go = ui ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
         build?.Invoke(go);
         return Host.Prefab(go);
     }

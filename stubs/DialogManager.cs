@@ -91,6 +91,6 @@ public class DialogManager
         {
             line += " [" + button + "]";
         }
-        Console.WriteLine(line);
+        UnityEngine.Host.Report(line);
     }
 }

@@ -1,5 +1,7 @@
 // Stand-in for the Google Mobile Ads service: a rewarded video ad that loads at once and rewards when shown.
 using System;
+using System.Collections.Generic;
+using UnityEngine;
 
 namespace GoogleMobileAds.Api
 {
@@ -58,24 +60,29 @@ namespace GoogleMobileAds.Api
         {
         }
 
+        // The service answers a load on a later frame, as the real one does, through its
+        // dispatcher on the main thread.
         public void LoadAd(AdRequest request, string adUnitId)
         {
-            if (FailNextLoad)
+            bool fail = FailNextLoad;
+            FailNextLoad = false;
+            _loaded = false;
+            EventExecutor.Post(() =>
             {
-                FailNextLoad = false;
-                _loaded = false;
-                if (OnAdFailedToLoad != null)
+                if (fail)
                 {
-                    OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "No fill" });
+                    if (OnAdFailedToLoad != null)
+                    {
+                        OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "No fill" });
+                    }
+                    return;
                 }
-                return;
-            }
-
-            _loaded = true;
-            if (OnAdLoaded != null)
-            {
-                OnAdLoaded(this, EventArgs.Empty);
-            }
+                _loaded = true;
+                if (OnAdLoaded != null)
+                {
+                    OnAdLoaded(this, EventArgs.Empty);
+                }
+            });
         }
 
         public bool IsLoaded()
@@ -91,7 +98,7 @@ namespace GoogleMobileAds.Api
                 return;
             }
             _loaded = false;
-            Console.WriteLine("ad: shown");
+            Host.Report("ad: shown");
             if (OnAdRewarded != null)
             {
                 OnAdRewarded(this, new Reward { Type = "reward", Amount = 1 });
@@ -99,6 +106,32 @@ namespace GoogleMobileAds.Api
             if (OnAdClosed != null)
             {
                 OnAdClosed(this, EventArgs.Empty);
+            }
+        }
+    }
+
+    // Runs the service's answers in a later frame's Update.
+    internal class EventExecutor : MonoBehaviour
+    {
+        private static EventExecutor _instance;
+        private readonly Queue<Action> _queue = new Queue<Action>();
+
+        internal static void Post(Action action)
+        {
+            if (_instance == null)
+            {
+                GameObject go = new GameObject("MobileAdsEventExecutor");
+                DontDestroyOnLoad(go);
+                _instance = go.AddComponent<EventExecutor>();
+            }
+            _instance._queue.Enqueue(action);
+        }
+
+        private void Update()
+        {
+            while (_queue.Count > 0)
+            {
+                _queue.Dequeue()();
             }
         }
     }

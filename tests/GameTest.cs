@@ -23,6 +23,8 @@ public abstract class GameTest : IDisposable
     {
         Environment.SetEnvironmentVariable("LANG", "en_US.UTF-8");
         Environment.SetEnvironmentVariable("LC_ALL", null);
+        // The ad service outlives a program's start: an ad left loaded is used up before the test.
+        if (RewardBasedVideoAd.Instance.IsLoaded()) RewardBasedVideoAd.Instance.Show();
         PlayerPrefs.DeleteAll();
         Host.Output = Log.Add;
         Host.Error = e => ExceptionDispatchInfo.Capture(e).Throw();

@@ -94,7 +94,7 @@ public static partial class Scenes
             var c = Kit.Add<DebugTableViewCell>(cell);
             c._toggle = Kit.Toggle("Toggle", cell.transform, 0, 0, c, "ToggleChanged");
             c._label = Kit.Add<Text>(Kit.Ui("Label", cell.transform, 300, 0));
-        });
+        }, ui: true);
         Transform panel = debug._canvasForDebug.transform;
         Kit.Button("CompleteButton", panel, 200, 150, debug, "Debug_CompButtonTapped");
         Kit.Button("ResetButton", panel, 420, 150, debug, "Debug_ResetButtonTapped");
