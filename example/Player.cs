@@ -51,6 +51,8 @@ public static class Player
     {
         GameObject go = Find(name);
         Selectable control = go?.GetComponent<Selectable>();
+        // A touchable 3D part (a pointer trigger) is clicked by a press and a release on it.
+        if (control == null && go?.GetComponent<EventTrigger>() != null) return Press(name) && Release(name);
         if (control == null || !control.IsInteractable()) return false;
         Down(ScreenPoint(go).x, ScreenPoint(go).y);
         Host.TouchUp();

@@ -188,8 +188,7 @@ public class CollectionTests : GameTest
         Player.Move(400, 900);
         Player.Release("RoboPart2");
         Assert.Null(Figure("Prize D2"));
-        Player.Press("RoboPart0");
-        Player.Release("RoboPart0");
+        Player.Tap("RoboPart0");
         Player.Wait(0.4f);
         Assert.Equal("【Head】", Text("NameLabel"));
         At(new Vector3(0, 4.5f, -5), "Prize D0");
@@ -201,8 +200,7 @@ public class CollectionTests : GameTest
     public void CompleteTRexOpensItsARSceneAndBack()
     {
         Start("T-RexScene", PrizeSection.TRex, 0, 1, 2, 3, 4, 5);
-        Player.Press("TRexPart3");
-        Player.Release("TRexPart3");
+        Player.Tap("TRexPart3");
         Player.Wait(0.4f);
         Assert.Equal(Prizes.NameOfPrize(PrizeSection.TRex, 3), Text("NameLabel").Trim('【', '】'));
         Open("CloseButton", 0.4f);
