@@ -72,8 +72,8 @@ public static partial class Scenes
         ufo._ufoBody = Kit.Model("UFOBody", root.transform);
         ufo._arms = Kit.Obj("Arms", root.transform, new Vector3(0, -0.3f, 0));
         // The left arm is the right one turned round, so closing turns both inwards.
-        ufo._leftArm = ArmModel("LeftArm", ufo._arms.transform, -0.5f, 180);
-        ufo._rightArm = ArmModel("RightArm", ufo._arms.transform, 0.5f, 0);
+        ufo._leftArm = ArmModel("LeftArm", ufo._arms.transform, -0.4f, 180);
+        ufo._rightArm = ArmModel("RightArm", ufo._arms.transform, 0.4f, 0);
 
         Color color = new Color(1, 0.8f, 0, 1);
         ufo._moveArrow_X = ArrowModel("MoveArrowX", root.transform, color, new Vector3(-0.5f, 1, 0), new Vector3(0, 1, 0), new Vector3(0.5f, 1, 0));
@@ -116,7 +116,7 @@ public static partial class Scenes
     {
         var cattle = Kit.Add<CattleController>(root);
         Kit.Add<Animation>(root);
-        cattle._body = CattlePart<BoxCollider>("Body", root, new Vector3(0, 0.6f, 0), c => c.size = new Vector3(0.5f, 0.5f, 1));
+        cattle._body = CattlePart<BoxCollider>("Body", root, new Vector3(0, 0.6f, 0), c => c.size = new Vector3(0.6f, 0.5f, 1.1f));
         CattlePart<SphereCollider>("Head", root, new Vector3(0, 0.85f, 0.6f), c => c.radius = 0.2f);
         for (int i = 0; i < 4; i++)
             CattlePart<CapsuleCollider>("Leg" + (i + 1), root, new Vector3(i % 2 == 0 ? -0.18f : 0.18f, 0.2f, i < 2 ? 0.35f : -0.35f),
