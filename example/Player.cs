@@ -130,6 +130,7 @@ public static class Player
                 EventTrigger e => " [hold]" + Point(go, null),
                 Collider col => col.enabled ? " [collider]" + Point(go, null) : "",
                 AudioSource a => a.isPlaying ? $" (playing, volume {F(a.volume)})" : "",
+                UnityStandardAssets.ImageEffects.Blur b => b.enabled ? $" blur={b.iterations}" : "",
                 _ => "",
             });
         sb.Append(' ', depth * 2).Append(go.name).Append(parts).AppendLine();
