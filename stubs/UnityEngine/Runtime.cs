@@ -134,7 +134,6 @@ namespace UnityEngine
 
     public enum SystemLanguage { English, Japanese }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum RuntimePlatform { Android }
 
     public static class Application
     {
