@@ -54,7 +54,8 @@ public static class Player
         // A touchable 3D part (a pointer trigger) is clicked by a press and a release on it.
         if (control == null && go?.GetComponent<EventTrigger>() != null) return Press(name) && Release(name);
         if (control == null || !control.IsInteractable()) return false;
-        Down(ScreenPoint(go).x, ScreenPoint(go).y);
+        Vector2 point = ScreenPoint(go);
+        Down(point.x, point.y);
         Host.TouchUp();
         if (control.IsInteractable())
         {
@@ -126,11 +127,11 @@ public static class Player
                 Image i => (i.sprite != null ? " image=" + i.sprite.name : "") + (i.fillAmount < 1 ? $" fill={F(i.fillAmount)}" : "") + Alpha(i.color),
                 SpriteRenderer r => r.enabled ? " sprite=" + r.sprite?.name : "",
                 CanvasGroup g => g.alpha < 1 ? $" group-alpha={F(g.alpha)}" : "",
-                Toggle t => (t.isOn ? " [on]" : " [off]") + Point(go, t),
-                Slider s => $" [slider {F(s.value)}]" + Point(go, s),
-                Button b => (b.IsInteractable() ? " [button]" : " [button, not interactable]") + Point(go, b),
-                EventTrigger e => " [hold]" + Point(go, null),
-                Collider col => col.enabled ? " [collider]" + Point(go, null) : "",
+                Toggle t => (t.isOn ? " [on]" : " [off]") + Point(go),
+                Slider s => $" [slider {F(s.value)}]" + Point(go),
+                Button b => (b.IsInteractable() ? " [button]" : " [button, not interactable]") + Point(go),
+                EventTrigger e => " [hold]" + Point(go),
+                Collider col => col.enabled ? " [collider]" + Point(go) : "",
                 AudioSource a => a.isPlaying ? $" (playing, volume {F(a.volume)})" : "",
                 UnityStandardAssets.ImageEffects.Blur b => b.enabled ? $" blur={b.iterations}" : "",
                 _ => "",
@@ -139,7 +140,7 @@ public static class Player
         foreach (Transform child in go.transform) Describe(child.gameObject, depth + 1, sb);
     }
 
-    static string Point(GameObject go, Selectable s)
+    static string Point(GameObject go)
     {
         if (Camera.main == null && !(go.transform is RectTransform)) return "";
         Vector2 p = ScreenPoint(go);

@@ -169,14 +169,15 @@ namespace UnityEngine
 
         internal static void Step(float dt)
         {
-            foreach (Rigidbody rb in Host.LiveObjects().SelectMany(g => g._components).OfType<Rigidbody>().ToList())
+            List<Component> components = Host.LiveObjects().SelectMany(g => g._components).ToList();
+            foreach (Rigidbody rb in components.OfType<Rigidbody>())
             {
                 if (rb.isKinematic) continue;
                 if (rb.useGravity) rb.velocity += gravity * dt;
                 rb.transform.position += rb.velocity * dt;
             }
 
-            List<Collider> colliders = Active();
+            List<Collider> colliders = components.OfType<Collider>().Where(c => c.enabled).ToList();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
