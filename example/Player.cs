@@ -136,7 +136,7 @@ public static class Player
                 UnityStandardAssets.ImageEffects.Blur b => b.enabled ? $" blur={b.iterations}" : "",
                 _ => "",
             });
-        sb.Append(' ', depth * 2).Append(go.name).Append(parts).AppendLine();
+        sb.Append(' ', depth * 2).Append(go.name).Append(Pose(go.transform)).Append(parts).AppendLine();
         foreach (Transform child in go.transform) Describe(child.gameObject, depth + 1, sb);
     }
 
@@ -147,6 +147,17 @@ public static class Player
         return $" @{p.x:0},{p.y:0}";
     }
 
+    /// <summary>An object not of the UI: its turn as Euler angles where it isn't zero, its scale where it isn't one.</summary>
+    static string Pose(Transform t)
+    {
+        if (t is RectTransform) return "";
+        Vector3 e = t.localEulerAngles, s = t.localScale;
+        string rot = Quaternion.Angle(t.localRotation, Quaternion.identity) < 0.01f ? "" : $" rot={Turn(e.x)},{Turn(e.y)},{Turn(e.z)}";
+        string scale = s == Vector3.one ? "" : s.x == s.y && s.y == s.z ? $" scale={F(s.x)}" : $" scale={F(s.x)},{F(s.y)},{F(s.z)}";
+        return rot + scale;
+    }
+
+    static string Turn(float angle) => F(MathF.Round(Mathf.DeltaAngle(0, angle), 2) + 0f);
     static string Alpha(Color c) => c.a < 1 ? $" alpha={F(c.a)}" : "";
     static string F(float f) => f.ToString("0.##", CultureInfo.InvariantCulture);
 

@@ -145,7 +145,6 @@ public class CattleCatcherTests : GameTest
         Assert.InRange(leave - top, 89, 91);
         Assert.InRange(open - home, 59, 61);
 
-        System.IO.File.WriteAllLines("/tmp/trace.txt", f.Select((x, i) => i + " " + x.pos.x + " " + x.pos.y + " " + x.pos.z + " " + x.a + $" {bottom} {closed} {lift} {top} {leave} {home} {open}"));
         // Both axes travel together along the straight line and arrive on the same frame.
         Vector3 from = steered - Home;
         for (int i = leave; i < home; i++)
@@ -154,14 +153,8 @@ public class CattleCatcherTests : GameTest
             Assert.True(d.x > 0 && d.z < 0);
             Assert.Equal(from.z / from.x, d.z / d.x, 2);
         }
-    }
 
-    [Fact]
-    public void ArmsCloseAndOpenBetweenTheirAngleLimits()
-    {
-        PlaceFence();
-        for (int i = 0; i < 3; i++) Player.Tap("OKButton");
-        var f = Trace(20);
+        // The arms close and open between their angle limits.
         Assert.Equal(-9, f.Min(x => x.a), 2);
         Assert.Equal(-10.24, f.Min(x => x.b), 2);
         Assert.True(f.Max(x => x.a) <= 0.01f && f.Max(x => x.b) <= 40.01f);

@@ -45,6 +45,20 @@ public class CollectionTests : GameTest
     }
 
     [Fact]
+    public void RoboAndTRexScenesHaveTheSectionTabs()
+    {
+        Start("Collection", PrizeSection.Figure1, 0);
+        Open("RoboTab", 0.1f);
+        Assert.False(Player.Tap("RoboTab"));
+        Open("TRexTab", 0.1f);
+        Assert.NotNull(Find("TRexSceneController"));
+        Assert.False(Player.Tap("TRexTab"));
+        Open("Figure1Tab", 0.1f);
+        Assert.Equal("Prize A0(Clone)", Grid()[0]);
+        Assert.False(Player.Tap("Figure1Tab"));
+    }
+
+    [Fact]
     public void SoundFiguresAndToysHaveTheirOwnPlaceholders()
     {
         Player.Start("Collection");

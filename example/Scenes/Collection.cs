@@ -24,12 +24,7 @@ public static partial class Scenes
             Button cell = Kit.Button("Cell" + i, ui, p.x, p.y, scene, "FigureTappedAtIndex", i);
             ((RectTransform)cell.transform).sizeDelta = new Vector2(110, 150);
         }
-        var tabs = Kit.Add<SectionTabController>(Kit.Obj("SectionTabController"));
-        string[] sections = { "Figure1", "Figure2", "SoundFigure", "Robo", "TRex", "Toy" };
-        tabs._buttons = new Button[sections.Length];
-        for (int i = 0; i < sections.Length; i++)
-            tabs._buttons[i] = Kit.Button(sections[i] + "Tab", ui, 90 + 180 * i, 1650, tabs, "TabButtonTapped", i);
-        scene._sectionTab = tabs;
+        scene._sectionTab = SectionTabs(ui);
         Kit.Button("BackButton", ui, 120, 1820, scene, "BackButtonTapped");
 
         // Sound figures: the play mode toggle and its fading canvas of play/stop buttons, placed under each figure by the script.
@@ -61,6 +56,7 @@ public static partial class Scenes
         robo._figureAnimationController._isDestroyFigureWhenFinished = true;
         robo._robo = PartsModel("Robo", PrizeCounts[(int)PrizeSection.Robo], robo, "RoboPartTapped", out robo._parts);
         robo._dummyRobo = PartsModel("DummyRobo", PrizeCounts[(int)PrizeSection.Robo], null, null, out robo._dummyParts);
+        SectionTabs(ui);
         Kit.Button("BackButton", ui, 120, 1820, robo, "BackButtonTapped");
         robo._ARButton = Kit.Button("ARButton", ui, 940, 1820, robo, "ARButtonTapped");
     }
@@ -73,8 +69,20 @@ public static partial class Scenes
         trex._figureAnimationController._isDestroyFigureWhenFinished = true;
         trex._TRex = PartsModel("TRex", PrizeCounts[(int)PrizeSection.TRex], trex, "TRexPartTapped", out trex._parts);
         trex._dummyTRex = PartsModel("DummyTRex", PrizeCounts[(int)PrizeSection.TRex], null, null, out trex._dummyParts);
+        SectionTabs(ui);
         Kit.Button("BackButton", ui, 120, 1820, trex, "BackButtonTapped");
         trex._ARButton = Kit.Button("ARButton", ui, 940, 1820, trex, "ARButtonTapped");
+    }
+
+    /// <summary>The section tabs, in PrizeSection order, each tapped with its section's number.</summary>
+    static SectionTabController SectionTabs(Transform ui)
+    {
+        var tabs = Kit.Add<SectionTabController>(Kit.Obj("SectionTabController"));
+        string[] sections = { "Figure1", "Figure2", "SoundFigure", "Robo", "TRex", "Toy" };
+        tabs._buttons = new Button[sections.Length];
+        for (int i = 0; i < sections.Length; i++)
+            tabs._buttons[i] = Kit.Button(sections[i] + "Tab", ui, 90 + 180 * i, 1650, tabs, "TabButtonTapped", i);
+        return tabs;
     }
 
     /// <summary>AR for one prize (PrizeManager._targetPrizeID), with the first-run hint.</summary>
