@@ -115,9 +115,7 @@ public class CattleCatcherTests : GameTest
     public void QuitLoadsTheCollection()
     {
         PlaceFence();
-        Assert.True(Player.Tap("QuitButton"));
-        Player.Wait(0.6f);
-        Assert.Contains("scene: Collection", Log);
+        QuitToTheCollection();
     }
 
     [Fact]

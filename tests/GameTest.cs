@@ -46,6 +46,14 @@ public abstract class GameTest : IDisposable
     protected static T Get<T>(string name) => Player.Find(name).GetComponent<T>();
     protected static PrizeManager Prizes => PrizeManager.Instance;
 
+    /// <summary>A toy's Quit: the fade, then the Collection.</summary>
+    protected void QuitToTheCollection()
+    {
+        Assert.True(Player.Tap("QuitButton"));
+        Player.Wait(0.6f);
+        Assert.Contains("scene: Collection", Log);
+    }
+
     protected static void Own(PrizeSection section, params int[] indexes)
     {
         foreach (int i in indexes) Prizes.SetNumberOfPrize(1, section, i);

@@ -48,9 +48,7 @@ public class ToyTests : GameTest
         Assert.Equal(0f, CarX);
         Assert.Equal("0m", Text("ScoreLabel"));
         Hit(bomb: true);
-        Assert.True(Player.Tap("QuitButton"));
-        Player.Wait(0.6f);
-        Assert.Contains("scene: Collection", Log);
+        QuitToTheCollection();
     }
 
     [Fact]
@@ -150,9 +148,7 @@ public class ToyTests : GameTest
         Assert.Equal("000", Digits());
         Player.Wait(1.6f);
         Assert.Equal("061", Digits());
-        Assert.True(Player.Tap("QuitButton"));
-        Player.Wait(0.6f);
-        Assert.Contains("scene: Collection", Log);
+        QuitToTheCollection();
     }
 
     [Fact]
@@ -199,9 +195,7 @@ public class ToyTests : GameTest
         Player.Wait(0.2f);
         Assert.Equal(1, Sounds("ReleaseSound"));
         Assert.Equal(0f, HandleAngle, 2);
-        Assert.True(Player.Tap("QuitButton"));
-        Player.Wait(0.6f);
-        Assert.Contains("scene: Collection", Log);
+        QuitToTheCollection();
     }
 
     [Fact]
