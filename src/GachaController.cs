@@ -21,6 +21,8 @@ public class GachaController : MonoBehaviour {
 
 
 	float _oldRotation;
+	// How far counter-clockwise the finger is behind _oldRotation, followed move by move
+	float _backRotation;
 	//ハンドルの初期位置がゼロになる回転角度
 	float _handleRotation;
 
@@ -65,6 +67,7 @@ public class GachaController : MonoBehaviour {
 					mp.y = position.y;
 
 					_oldRotation = GetAim(_handleCenter, mp);
+					_backRotation = 0;
 					_status = GachaStatus.HANDLE_ROTATING;
 				}
 			}
@@ -85,6 +88,11 @@ public class GachaController : MonoBehaviour {
 				// Angles from Atan2 lie in -180..180 and fall as the finger goes clockwise, so
 				// clockwise gives a positive difference.
 				float diffRotation = _oldRotation - newRotation;
+				// More than half a turn back, the wrapped difference is no clockwise step.
+				_backRotation += Mathf.DeltaAngle(_oldRotation + _backRotation, newRotation);
+				if (180 < _backRotation) {
+					diffRotation = 0;
+				}
 				if (diffRotation < 0) {
 					// A drop below -180 is the wrap across ±180 while going clockwise, so 360 is
 					// added back.
@@ -119,6 +127,7 @@ public class GachaController : MonoBehaviour {
 					// Updated only on forward steps, so backing up does not turn the handle until
 					// the finger returns.
 					_oldRotation = newRotation;
+					_backRotation = 0;
 
 					//一回転したら景品獲得
 					if (360 <= _handleRotation) {

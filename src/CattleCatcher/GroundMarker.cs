@@ -20,9 +20,9 @@ namespace CattleCatcher {
     void Update()
     {
       Vector3 position = _ufoObject.transform.position;
-      // The shadow scale is the UFO's height above the ground divided by _maxUFOHeight, so it is
-      // larger higher up; at height 3.5 with a maximum of 7 it is half of _maxSize.
-      float rate = (_ufoObject.transform.position.y - _groundLevel) / _maxUFOHeight;
+      // The shadow scale falls with the UFO's height above the ground over _maxUFOHeight, so it is
+      // larger lower down; at height 3.5 with a maximum of 7 it is half of _maxSize.
+      float rate = 1 - (_ufoObject.transform.position.y - _groundLevel) / _maxUFOHeight;
 
       // Raised 0.005 above the ground so the marker does not flicker against it.
       position.y = _groundLevel + 0.005f;
