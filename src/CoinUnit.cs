@@ -84,7 +84,7 @@ public class CoinUnit : MonoBehaviour {
 	void Update () {
 		GodPhase phase = GodTouch.GetPhase();
 		Vector3 position = GodTouch.GetPosition();
-		// Touch positions are turned into this unit's local space so they match PositonAtCoinIndex
+		// Touch positions are turned into this unit's local space so they match PositionAtCoinIndex
 		// and the size from Awake.
 		position = this.transform.InverseTransformPoint (position);
 
@@ -143,8 +143,8 @@ public class CoinUnit : MonoBehaviour {
 				if (_targetCoinIndex < _numOfCoin - 1) {
 					for(int i = _targetCoinIndex; i < _numOfCoin - 1; i++) {
 						_coinSprites[i].gameObject.SetActive(true);
-						_coinSprites[i].gameObject.transform.localPosition = PositonAtCoinIndex(i+1);
-						_coinSprites[i].MoveTo(PositonAtCoinIndex(i), 0.2f);
+						_coinSprites[i].gameObject.transform.localPosition = PositionAtCoinIndex(i+1);
+						_coinSprites[i].MoveTo(PositionAtCoinIndex(i), 0.2f);
 					}
 					_coinSprites[_numOfCoin - 1].gameObject.SetActive(false);
 				}
@@ -193,7 +193,7 @@ public class CoinUnit : MonoBehaviour {
 				// Released inside: the coin eases back from the finger to its own slot.
 				_coinSprites[_targetCoinIndex].gameObject.SetActive(true);
 				_coinSprites[_targetCoinIndex].gameObject.transform.localPosition = position;
-				_coinSprites[_targetCoinIndex].MoveTo(PositonAtCoinIndex(_targetCoinIndex), 0.2f);
+				_coinSprites[_targetCoinIndex].MoveTo(PositionAtCoinIndex(_targetCoinIndex), 0.2f);
 			}
 
 			if (_status == CoinUnitStatus.DRAG_OUTSIDE) {
@@ -202,7 +202,7 @@ public class CoinUnit : MonoBehaviour {
 				
 				_coinSprites[_numOfCoin - 1].gameObject.SetActive(true);
 				_coinSprites[_numOfCoin - 1].gameObject.transform.localPosition = position;
-				_coinSprites[_numOfCoin - 1].MoveTo(PositonAtCoinIndex(_numOfCoin - 1), 0.2f);
+				_coinSprites[_numOfCoin - 1].MoveTo(PositionAtCoinIndex(_numOfCoin - 1), 0.2f);
 			}
 		}
 	}
@@ -214,7 +214,7 @@ public class CoinUnit : MonoBehaviour {
 		if (0 < _numOfCoin) {
 			for (int i = 0; i < _numOfCoin; i++)
 			{
-				float left = PositonXatCoinIndex(i) - (COIN_SIZE / 2);
+				float left = PositionXatCoinIndex(i) - (COIN_SIZE / 2);
 				if (left <= mouseP.x && mouseP.x <= left + COIN_SIZE) {
 					index = i;
 				}
@@ -223,13 +223,13 @@ public class CoinUnit : MonoBehaviour {
 		return index;
 	}
 
-	Vector3 PositonAtCoinIndex (int coinIndex) {
+	Vector3 PositionAtCoinIndex (int coinIndex) {
 		Vector3 pos = new Vector3();
-		pos.x = PositonXatCoinIndex(coinIndex);
+		pos.x = PositionXatCoinIndex(coinIndex);
 		return pos;
 	}
 	
-	float PositonXatCoinIndex (int coinIndex) {
+	float PositionXatCoinIndex (int coinIndex) {
 		// Spreads _maxCoinNum slots over x from -98 to 102; with 5 coins the step is 50, giving
 		// -98, -48, 2, 52, 102. _maxCoinNum of 1 divides by zero here.
 		return 2.0f + (200.0f / (_maxCoinNum - 1)) * coinIndex - 100;
@@ -252,13 +252,13 @@ public class CoinUnit : MonoBehaviour {
 	/// </summary>
 	public void CheckCoinTimer () {
 		//前回コインを増やした時と比べてどれだけ時間がたったか調べる
-		long _latestCoinGetTime = LatestCoinGetTime(); 
+		long latestCoinGetTime = LatestCoinGetTime(); 
 		// A missing DATE_KEY reads as 0, so the first run counts from the epoch and fills the
 		// coins.
 		long realTime = LongValueWithCurrentTime();
 		// A clock set backwards makes this negative; addCoins is then zero or less and no coins
 		// are added.
-		long pastTime	= realTime - _latestCoinGetTime;
+		long pastTime	= realTime - latestCoinGetTime;
 		long addCoins = pastTime / GET_COIN_TIMEINTERVAL; //増えるコイン
 
 		// Capped before the int conversion so a huge gap cannot overflow.
@@ -313,7 +313,7 @@ public class CoinUnit : MonoBehaviour {
 			_coinTimer.UpdateUI();
 
 			// The timer sits in the first empty slot.
-			_coinTimer.gameObject.transform.localPosition = PositonAtCoinIndex(_numOfCoin);
+			_coinTimer.gameObject.transform.localPosition = PositionAtCoinIndex(_numOfCoin);
 		}
 	}
 
@@ -358,9 +358,9 @@ public class CoinUnit : MonoBehaviour {
 
 	public bool IsEnableRewardAd() {
 		// A missing key reads as 0, so the first ad is always allowed.
-		long _latestRewardAdTime = ObscuredPrefs.GetLong("RewardAdTime");
+		long latestRewardAdTime = ObscuredPrefs.GetLong("RewardAdTime");
 		long realTime = LongValueWithCurrentTime();
-		long pastTime	= realTime - _latestRewardAdTime;
+		long pastTime	= realTime - latestRewardAdTime;
 
 		// Strictly more than 7200 seconds must have passed.
 		return REWARDAD_TIMEINTERVAL < pastTime;

@@ -39,9 +39,9 @@ public class DebugController : MonoBehaviour
             {
                 int prizeID = pm.PrizeID( sections[i], j );
                 GameObject go = Instantiate( _debugTableViewPrefab );
-                DebugTableViewCell tmp = go.GetComponent<DebugTableViewCell>();
-                tmp.ApplyPrizeID(prizeID);
-                _cells.Add(tmp);
+                DebugTableViewCell cell = go.GetComponent<DebugTableViewCell>();
+                cell.ApplyPrizeID(prizeID);
+                _cells.Add(cell);
                 go.GetComponent<RectTransform>().SetParent( _tableViewContentObject.GetComponent<RectTransform>() );
             }
         }

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 /// Builds its own full-screen black overlay and fades it for scene transitions.
 /// </summary>
 public class FadeManager : MonoBehaviour {
-	private const int		CANVAS_SORTING_LAYER = 999;
+	private const int		CANVAS_SORTING_ORDER = 999;
 	
 	// 状態
 	private enum FadeState
@@ -71,7 +71,7 @@ public class FadeManager : MonoBehaviour {
 		_fadeCanvas.transform.SetParent( transform );
 		Canvas cv = _fadeCanvas.AddComponent<Canvas>();
 		cv.renderMode = RenderMode.ScreenSpaceOverlay;
-		cv.sortingOrder = CANVAS_SORTING_LAYER;
+		cv.sortingOrder = CANVAS_SORTING_ORDER;
 		// The raycaster lets the overlay image catch taps, so input under it is blocked while it
 		// is shown.
 		_fadeCanvas.AddComponent<GraphicRaycaster>();

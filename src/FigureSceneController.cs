@@ -190,7 +190,7 @@ public class FigureSceneController : MonoBehaviour {
         Image image = _playStopButtonObjects[index].GetComponent<Image>();
         if(image != null)
         {
-            if (SoundManager.Instance.IsPlying(index))
+            if (SoundManager.Instance.IsPlaying(index))
                 image.sprite = _stopButtonSprite;
             else
                 image.sprite = _playButtonSprite;
@@ -225,7 +225,7 @@ public class FigureSceneController : MonoBehaviour {
                         _playStopToggle.gameObject.SetActive(true);
                         _soundVolSlider.gameObject.SetActive(true);
                         _arButton.gameObject.SetActive(false);
-                        _playStopToggle.SetIsOn(SoundManager.Instance.IsPlying(_targetFigureIndex));
+                        _playStopToggle.SetIsOn(SoundManager.Instance.IsPlaying(_targetFigureIndex));
                         _soundVolSlider.value = SoundManager.Instance.SoundFigureVol(_targetFigureIndex);
                         _figureAnimationController._descriptionLabel.gameObject.SetActive(false);
                         break;
@@ -305,7 +305,7 @@ public class FigureSceneController : MonoBehaviour {
             sManager.SetSoundFigureVol(_targetFigureIndex, _soundVolSlider.value);
             // Only a sound that is already playing has its volume changed directly; the stored
             // volume covers later plays.
-            if(sManager.IsPlying(_targetFigureIndex))//update current playiong sound vol
+            if(sManager.IsPlaying(_targetFigureIndex))//update current playiong sound vol
                 sManager._soundFigureAudioSources[_targetFigureIndex].volume = sManager.SoundFigureVol(_targetFigureIndex);
         }
     }

@@ -15,7 +15,7 @@ public class PrizeManager : MonoBehaviour
 	public int			_targetPrizeID;
 
 	// アイテムデータの保存用Key
-	string[]	_keyes = {"A", "B", "C", "D", "E", "F"};
+	string[]	_keys = {"A", "B", "C", "D", "E", "F"};
 
 	// カテゴリー内に実装されているアイテムの数
 	// 規定の数に満たないカテゴリーに対応するため、配列に格納
@@ -141,7 +141,7 @@ public class PrizeManager : MonoBehaviour
 	//
 	string	KeyForSection(PrizeSection section)
 	{
-		return _keyes[ (int)section ];
+		return _keys[ (int)section ];
 	}
 
 

@@ -130,7 +130,7 @@ public class SoundManager : MonoBehaviour
         return false;
     }
 
-    public bool IsPlying( int index )
+    public bool IsPlaying( int index )
     {
         return _isSoundFigurePlaying[index];
     }

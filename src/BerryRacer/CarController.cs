@@ -16,10 +16,10 @@ namespace BerryRacer {
     /// <summary>
     /// Current lane: -1 is left, 0 is centre, 1 is right.
     /// </summary>
-    private int _rain;
+    private int _lane;
     private CarStatus _status;
     
-    private const float RAIN_X = 2.2f;
+    private const float LANE_X = 2.2f;
     private const float Y_POS = -0.108f;
     private const float Z_POS = -5.55f;
 
@@ -54,7 +54,7 @@ namespace BerryRacer {
               _status = CarStatus.idle;
               // The lane number changes only on arrival, so a second move input is refused until
               // the car is idle again.
-              _rain -= 1;
+              _lane -= 1;
             }
 
             gameObject.transform.position = position;
@@ -68,7 +68,7 @@ namespace BerryRacer {
             {
               position.x = _targetX;
               _status = CarStatus.idle;
-              _rain += 1;
+              _lane += 1;
             }
 
             gameObject.transform.position = position;
@@ -87,7 +87,7 @@ namespace BerryRacer {
     public void Reset()
     {
       _status = CarStatus.idle;
-      _rain = 0;
+      _lane = 0;
       gameObject.transform.position = new Vector3(0, Y_POS, Z_POS);
       _engineSound.Play();
 
@@ -98,12 +98,12 @@ namespace BerryRacer {
     public void MoveLeft()
     {
       // From the centre or right lane, the car can move one lane left.
-      if (0 <= _rain)
+      if (0 <= _lane)
       {
         if (_status == CarStatus.idle)
         {
           _status = CarStatus.moveLeft;
-          _targetX = PositionXwithRain(_rain - 1);
+          _targetX = PositionXwithLane(_lane - 1);
         }
       }
     }
@@ -111,12 +111,12 @@ namespace BerryRacer {
     public void MoveRight()
     {
       // From the centre or left lane, the car can move one lane right.
-      if (_rain <= 0)
+      if (_lane <= 0)
       {
         if (_status == CarStatus.idle)
         {
           _status = CarStatus.moveRight;
-          _targetX = PositionXwithRain(_rain + 1);
+          _targetX = PositionXwithLane(_lane + 1);
         }
       }
     }
@@ -125,9 +125,9 @@ namespace BerryRacer {
     /// Lane to x position: lane -1 is at -2.2, 0 at 0 and 1 at 2.2, which matches the x values used
     /// by ObjectGenerator.
     /// </summary>
-    public float PositionXwithRain(int rain)
+    public float PositionXwithLane(int lane)
     {
-      return rain * RAIN_X;
+      return lane * LANE_X;
     }
 
     private void OnTriggerEnter(Collider other)

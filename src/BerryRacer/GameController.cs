@@ -144,15 +144,15 @@ namespace BerryRacer {
     private void UpdateScoreLabel()
     {
       int scoreValue = (int)_distance;
-      string scoreSting = scoreValue.ToString() + "m";
-      _scoreLabel.text = scoreSting;
+      string scoreString = scoreValue.ToString() + "m";
+      _scoreLabel.text = scoreString;
 
       // The best-score label follows the live score once the run beats it; the value is only saved
       // at game over.
       if (_highscoreLabelValue < scoreValue)
       {
         _highscoreLabelValue = scoreValue;
-        _highScoreLabel.text = scoreSting;
+        _highScoreLabel.text = scoreString;
       }
     }
 
@@ -160,7 +160,7 @@ namespace BerryRacer {
     {
       // Each blueberry restores 2.5 HP, with the meter capping HP at 100.
       _meter.AddHP(2.5f);
-      _objectGenerator.RmoveObject(blueBerryObject);
+      _objectGenerator.RemoveObject(blueBerryObject);
       _berryGetSound.Play();
     }
 

@@ -13,7 +13,7 @@ namespace BerryRacer {
     public bool _isActive = false;
     public Blur _cameraBlur;
     private int _blurValue;
-    private const float INCREASE_BY_BRUEBERRY = 10.0f;
+    private const float HP_PER_BLUR_LEVEL = 10.0f;
 
     // Start is called before the first frame update
     void Start()
@@ -47,7 +47,7 @@ namespace BerryRacer {
       int newBlurValue;
       // Each 10 HP lost adds one blur iteration, from 0 at full HP to 9 near empty; at 35 HP it is
       // 9 - 3 = 6.
-      newBlurValue = 9 - (int)(_hp / INCREASE_BY_BRUEBERRY);
+      newBlurValue = 9 - (int)(_hp / HP_PER_BLUR_LEVEL);
 
       if (newBlurValue < 0)
       {

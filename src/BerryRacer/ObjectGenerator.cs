@@ -104,7 +104,7 @@ namespace BerryRacer {
     /// <summary>
     /// Called when the car picks up an object, so it leaves the scroll list before being destroyed.
     /// </summary>
-    public void RmoveObject(GameObject target)
+    public void RemoveObject(GameObject target)
     {
       _generatedObjects.Remove(target);
       Destroy(target);

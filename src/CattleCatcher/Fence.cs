@@ -23,7 +23,7 @@ namespace CattleCatcher {
       if (collider.gameObject.tag == "Cattle")
       {
         // 牛が完全に入った
-        _gameController.CattleInvadeeInsideFence();
+        _gameController.CattleInvadedInsideFence();
       }
     }
   }

@@ -165,7 +165,7 @@ namespace CattleCatcher
             return ret;
         }
 
-        public void CattleInvadeeInsideFence()
+        public void CattleInvadedInsideFence()
         {
             // Only the first entry in a round counts; later calls before a reset change nothing.
             if (_status == GameStatus.playing)

@@ -37,8 +37,8 @@ namespace CattleCatcher
         const float MAX_Z = 20;
 
         float _velocity = 0;
-        float _goHomVeloctyX;
-        float _goHomVeloctyZ;
+        float _goHomeVelocityX;
+        float _goHomeVelocityZ;
         double _eventTimer = 0;
         Vector3 _homePosition;
 
@@ -83,7 +83,7 @@ namespace CattleCatcher
 
             if (_status == UFOStatus.rotate && _buttonMoveAxis != 0)
             {
-                HandleRoateTask(_buttonMoveAxis);
+                HandleRotateTask(_buttonMoveAxis);
             }
 
             if (_status == UFOStatus.down)
@@ -136,12 +136,12 @@ namespace CattleCatcher
 
             if (_status == UFOStatus.backToHome)
             {
-                Vector3 pos = HandleMoveTask(_goHomVeloctyX, 0, _goHomVeloctyZ);
+                Vector3 pos = HandleMoveTask(_goHomeVelocityX, 0, _goHomeVelocityZ);
                 bool arrived = true;
 
                 // Each axis checks arrival in its travel direction, so overshoot is snapped to
                 // home; a zero velocity counts as arrived once past home.
-                if (_goHomVeloctyX < 0)
+                if (_goHomeVelocityX < 0)
                 {
                     if (pos.x <= _homePosition.x)
                     {
@@ -164,7 +164,7 @@ namespace CattleCatcher
                     }
                 }
 
-                if (_goHomVeloctyZ < 0)
+                if (_goHomeVelocityZ < 0)
                 {
                     if (pos.z <= _homePosition.z)
                     {
@@ -261,7 +261,7 @@ namespace CattleCatcher
         /// Shares _velocity with movement but uses a 3 degree per frame cap with 0.8 per second
         /// acceleration.
         /// </summary>
-        void HandleRoateTask(float yAxis)
+        void HandleRotateTask(float yAxis)
         {
             if (_velocity < ROTATE_MAX_VELOCITY)
             {
@@ -373,25 +373,25 @@ namespace CattleCatcher
             {
                 float dirX = _homePosition.x - transform.position.x;
                 float dirZ = _homePosition.z - transform.position.z;
-                _goHomVeloctyX = 0;
-                _goHomVeloctyZ = 0;
+                _goHomeVelocityX = 0;
+                _goHomeVelocityZ = 0;
                 if (dirX > 0)
                 {
-                    _goHomVeloctyX = 1;
+                    _goHomeVelocityX = 1;
                 }
                 else if (dirX < 0)
                 {
-                    _goHomVeloctyX = -1;
+                    _goHomeVelocityX = -1;
                     dirX *= -1;
                 }
 
                 if (dirZ > 0)
                 {
-                    _goHomVeloctyZ = 1;
+                    _goHomeVelocityZ = 1;
                 }
                 else if (dirZ < 0)
                 {
-                    _goHomVeloctyZ = -1;
+                    _goHomeVelocityZ = -1;
                     dirZ *= -1;
                 }
 
@@ -401,11 +401,11 @@ namespace CattleCatcher
                 {
                     if (dirX < dirZ)
                     {
-                        _goHomVeloctyX *= dirX / dirZ;
+                        _goHomeVelocityX *= dirX / dirZ;
                     }
                     else if (dirX > dirZ)
                     {
-                        _goHomVeloctyZ *= dirZ / dirX;
+                        _goHomeVelocityZ *= dirZ / dirX;
                     }
                 }
             }
