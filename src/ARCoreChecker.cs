@@ -10,7 +10,6 @@ using GoogleARCore;
 public class ARCoreChecker : MonoBehaviour {
 
     public ARCoreStatus _arStatus;
-    static System.Action<bool> ar;
 
     void Start()
     {

@@ -33,7 +33,6 @@ public class ARSceneController : MonoBehaviour {
         }
         
         //--- have seen "AR ALERT" before ?
-        int showsFirstARAlert = PlayerPrefs.GetInt("ShowFirstARAlert", 1);
         // The key defaults to 1, so the hint shows until GroundPlanePlaced has stored 0 once.
         _descriptionIsShown  = (PlayerPrefs.GetInt("ShowFirstARAlert", 1) == 1);
         _descriptionPanelObject.SetActive(_descriptionIsShown);

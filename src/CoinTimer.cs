@@ -15,6 +15,6 @@ public class CoinTimer : MonoBehaviour
 	{
 		int timerValue = MAX_VALUE - _currentValue;
 		_timerLabel.text = timerValue.ToString();
-		_progressImage.fillAmount = (float)(_currentValue) / (float)MAX_VALUE;
+		_progressImage.fillAmount = (float)_currentValue / MAX_VALUE;
 	}
 }

@@ -162,11 +162,10 @@ public class CoinUnit : MonoBehaviour {
 		if (_status == CoinUnitStatus.DRAG_OUTSIDE && phase == GodPhase.Moved) {
 			_coinForDragg.gameObject.transform.localPosition = position;
 			//ドラッグ中のコインがガチャに当たっているかチェック
-			Ray ray = new Ray ();
-			RaycastHit hit = new RaycastHit ();
 			// The raycast uses the screen mouse position, not the local position used for the drag
 			// sprite.
-			ray = Camera.main.ScreenPointToRay (Input.mousePosition);
+			Ray ray = Camera.main.ScreenPointToRay (Input.mousePosition);
+			RaycastHit hit;
 			if (Physics.Raycast(ray.origin, ray.direction, out hit)) {
 				if (hit.collider.gameObject.transform.name == "CoinInsertCollider") {
 					// DISABLE keeps this unit inert until OKButtonTapped resets it to IDLE after

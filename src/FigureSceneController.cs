@@ -9,7 +9,6 @@ public class FigureSceneController : MonoBehaviour {
     /// </summary>
     const int MAT_NUM_X = 4;
     const int MAT_NUM_Y = 4;
-    const int SOUND_FIGURE_SECTION_INDEX = 3;
 
     PrizeSection _section;
 

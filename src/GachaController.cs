@@ -57,9 +57,8 @@ public class GachaController : MonoBehaviour {
 			GodPhase phase = GodTouch.GetPhase();
 			Vector3 position = GodTouch.GetPosition();
 			if (phase == GodPhase.Began) {
-				Ray ray = new Ray ();
-				RaycastHit hit = new RaycastHit ();
-				ray = Camera.main.ScreenPointToRay (Input.mousePosition);
+				Ray ray = Camera.main.ScreenPointToRay (Input.mousePosition);
+				RaycastHit hit;
 				// Any raycast hit starts a turn, not only the handle collider.
 				if (Physics.Raycast(ray.origin, ray.direction, out hit)) {
 					Vector2 mp = new Vector2();

@@ -62,8 +62,8 @@ public partial class GachaSceneController : MonoBehaviour {
 				
 				// Drag is measured from the touch start as a fraction of the screen; a full-width
 				// drag turns the figure 90 degrees.
-				tx = (float)(position.x - sPos.x)/W;
-				ty = (float)(position.y - sPos.y)/H;
+				tx = (position.x - sPos.x)/W;
+				ty = (position.y - sPos.y)/H;
 				
 				// Rotating from the saved start each frame keeps the result tied to total drag,
 				// not summed steps.

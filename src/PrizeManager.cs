@@ -76,8 +76,7 @@ public class PrizeManager : MonoBehaviour
 	//
 	string[] ReadTextFile(string fileName)
 	{
-		TextAsset textAsset = new TextAsset();
-		textAsset = Resources.Load(fileName, typeof(TextAsset)) as TextAsset;
+		TextAsset textAsset = Resources.Load(fileName, typeof(TextAsset)) as TextAsset;
 
 		var text = textAsset.text;
 		// Rows are split only on '\n', so a file with CRLF endings keeps a trailing '\r' on each
@@ -294,7 +293,7 @@ public class PrizeManager : MonoBehaviour
 	}
 
 	public int ConvertPrizeIDtoIndex(int prizeID) {
-		return prizeID % PrizeManager.NUM_OF_PRIZE_IN_SECTION;
+		return prizeID % NUM_OF_PRIZE_IN_SECTION;
 	}
 
 	public int PrizeID(PrizeSection section, int index) {

@@ -78,7 +78,7 @@ namespace BerryRacer {
       Vector3 pos = _pointerTransform.localPosition;
       // Maps HP 0 to 100 onto pointer y from -125 to 125; 50 HP puts it at 0.
       pos.y = 250.0f * (_hp / 100.0f) - 125f;
-      _pointerTransform.transform.localPosition = pos;
+      _pointerTransform.localPosition = pos;
     }
 
     public void AddHP(float addPoint)

@@ -87,8 +87,6 @@ namespace BerryRacer {
       {
         if (0 < _generatedObjects.Count)
         {
-          float moveValue = Time.deltaTime * _speed;
-
           for (int i = _generatedObjects.Count - 1; 0 <= i; i--)
           {
             GameObject generatedObject = _generatedObjects[i];

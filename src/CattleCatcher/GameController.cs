@@ -56,7 +56,6 @@ namespace CattleCatcher
             }
 
             // 初回画面に出来る事の説明を表示
-            int showFirstARAlert = PlayerPrefs.GetInt("ShowFirstARAlert", 1);
             // Defaults to 1, so the description panel shows on first launch until a plane is
             // placed.
             _descriptionIsShown = PlayerPrefs.GetInt("ShowFirstARAlert", 1) == 1;

@@ -68,7 +68,7 @@ namespace CattleCatcher
         void Update()
         {
             // UFO body回して
-            _ufoBody.transform.transform.Rotate(new Vector3(0, 1, 0), 10 * Time.deltaTime);
+            _ufoBody.transform.Rotate(new Vector3(0, 1, 0), 10 * Time.deltaTime);
 
             // Moves only while a direction button is held, since MoveButtonUp clears the axis.
             if (_status == UFOStatus.moveX && _buttonMoveAxis != 0)
@@ -353,7 +353,6 @@ namespace CattleCatcher
             if (_status == UFOStatus.down)
             {
                 _rotateArrow.gameObject.SetActive(false);
-                _controlPanel.ChangeStatus(ControlPanelStatus.disable);
                 _controlPanel.ChangeStatus(ControlPanelStatus.disable);
             }
 
