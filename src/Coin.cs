@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public partial class Coin : MonoBehaviour
+public class Coin : MonoBehaviour
 {
 	private float		_deltaX;
 	private float		_deltaY;

@@ -2,7 +2,7 @@ using UnityEngine;
 using TMPro;
 
 
-public partial class FigureAnimationController : MonoBehaviour {
+public class FigureAnimationController : MonoBehaviour {
 
     /// <summary>
     /// Every zoom tween and fade shares this length, in seconds.

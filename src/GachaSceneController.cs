@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 
-public partial class GachaSceneController : MonoBehaviour {
+public class GachaSceneController : MonoBehaviour {
 	public GameObject _mainCamera;
 	public Transform _cameraTransform;
 

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 /// <summary>
 /// ジオラマ展示用のシーンを動かす
 /// </summary>
-public partial class RoboSceneController : MonoBehaviour
+public class RoboSceneController : MonoBehaviour
 {
   public GameObject _robo;
   public GameObject[] _parts;

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-public partial class TRexSceneController : MonoBehaviour
+public class TRexSceneController : MonoBehaviour
 {
     public GameObject _TRex;
     public GameObject[]  _parts;

@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace CattleCatcher
 {
-    public partial class UFO : MonoBehaviour
+    public class UFO : MonoBehaviour
     {
         public GameController _gameController;
 
