@@ -13,7 +13,7 @@ public class TRexSceneController : MonoBehaviour
     
     private Vector2 _startPosition;
     private Quaternion _startQuaternion;
-    private bool _roboRotated;
+    private bool _trexRotated;
     private bool _autoRotate = true;
     
     void Start(){
@@ -44,19 +44,19 @@ public class TRexSceneController : MonoBehaviour
             var position = GodTouch.GetPosition();
             if(phase == GodPhase.Began){
                 _startPosition = position;
-                _roboRotated = false;
+                _trexRotated = false;
             }
             else if(phase == GodPhase.Moved){
                 var diff = position.x - _startPosition.x;
-                if(!_roboRotated && 5f < Mathf.Abs(diff)){
+                if(!_trexRotated && 5f < Mathf.Abs(diff)){
                     // Snapshot taken once per drag, when it first passes 5 pixels, so later frames
                     // rotate from this pose rather than adding up.
                     _startQuaternion = _TRex.transform.rotation;
-                    _roboRotated = true;
+                    _trexRotated = true;
                     _autoRotate = false;
                 }
             
-                if(_roboRotated){
+                if(_trexRotated){
                     // A drag across the full screen width turns -90 degrees: on a 1080-wide
                     // screen, diff 540 gives 0.5, so -45 degrees.
                     float angle = diff / Screen.width;
@@ -99,7 +99,7 @@ public class TRexSceneController : MonoBehaviour
     public void TRexPartTapped(int partsIndex){
 
         // A tap that ended a drag does not open a part; the flag clears on the next touch began.
-        if(!_roboRotated){
+        if(!_trexRotated){
             var prizeManager = PrizeManager.Instance;
             var figure = prizeManager.FigurePrefab(PrizeSection.TRex, partsIndex);
             figure.transform.position = _parts[partsIndex].transform.position;
